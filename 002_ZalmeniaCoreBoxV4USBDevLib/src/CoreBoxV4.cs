@@ -21,13 +21,13 @@ namespace Zalmenia.CoreBoxV4.USBDev.Lib
 
     public class CoreBoxV4EffectInfo: BaseEffectInfo
     {
-        public CoreBoxV4EffectDetailInfo[] EffectList { get; set; }
+        public CoreBoxV4EffectDetailInfo[] EffectList { get; set; } = new CoreBoxV4EffectDetailInfo[0];
 
         public CoreBoxV4EffectDetailInfo EffectDetail => GetEffectDetail(CurrEffect.Value) ?? new CoreBoxV4EffectDetailInfo();
 
         /// <summary>
         /// Replaces the entry whose effect value matches, otherwise appends, so the list keeps at
-        /// most one entry per effect. EffectList must not be null.
+        /// most one entry per effect.
         /// </summary>
         public void SetEffect(CoreBoxV4EffectDetailInfo effectDetail)
         {
