@@ -28,9 +28,6 @@ namespace Zalmenia.Com.Lib
             public bool GameStart { get; set; }
         }
 
-        /// <summary>
-        /// All that setting.json holds.
-        /// </summary>
         public class Setting
         {
             public Dictionary<string, DeviceData> Devices { get; set; } = new Dictionary<string, DeviceData>();
@@ -66,9 +63,6 @@ namespace Zalmenia.Com.Lib
             }
         }
 
-        /// <summary>
-        /// Runs an edit of the current device's edit profile and returns it.
-        /// </summary>
         private static JsonResult Change(Action<T_CoreBoxV4_Profile> change)
         {
             return Run(() =>
@@ -78,9 +72,6 @@ namespace Zalmenia.Com.Lib
             });
         }
 
-        /// <summary>
-        /// Runs a fan edit once with 0 (all fans) for range "0", else once for each selected fan.
-        /// </summary>
         private static JsonResult ChangeFans(Action<T_CoreBoxV4_Profile, int> change)
         {
             return Change(profile =>
@@ -125,6 +116,12 @@ namespace Zalmenia.Com.Lib
         private static void Save()
         {
             File.WriteAllText(InData("setting.json"), JsonSerializer.Serialize(setting));
+        }
+
+        private static T Saved<T>(T value)
+        {
+            Save();
+            return value;
         }
 
         private static string Need(string value, string what)
@@ -193,21 +190,14 @@ namespace Zalmenia.Com.Lib
             return profile?.Fans != null ? profile : throw new ArgumentException("Not a profile");
         }
 
-        /// <summary>
-        /// Makes the profile current, sends it to the device and saves.
-        /// </summary>
         private static T_CoreBoxV4_Profile Select(string name)
         {
             edit = Copy(Profile(name));
             Data.Profile = name;
             Device.Send(edit);
-            Save();
-            return edit;
+            return Saved(edit);
         }
 
-        /// <summary>
-        /// edit takes the profile's settings, keeping its own name and icon.
-        /// </summary>
         private static T_CoreBoxV4_Profile Replace(T_CoreBoxV4_Profile profile)
         {
             profile.Name = Edit.Name;
@@ -325,8 +315,7 @@ namespace Zalmenia.Com.Lib
             return Run(() =>
             {
                 Data.Profiles.Add(NewProfile(Free(profileName, Names())));
-                Save();
-                return Names();
+                return Saved(Names());
             });
         }
 
@@ -337,8 +326,7 @@ namespace Zalmenia.Com.Lib
                 var copy = Copy(Profile(profileName));
                 copy.Name = Free(copyName, Names());
                 Data.Profiles.Add(copy);
-                Save();
-                return Names();
+                return Saved(Names());
             });
         }
 
@@ -359,8 +347,7 @@ namespace Zalmenia.Com.Lib
                 {
                     Select(Data.Profiles[0].Name);
                 }
-                Save();
-                return Names();
+                return Saved(Names());
             });
         }
 
@@ -373,8 +360,7 @@ namespace Zalmenia.Com.Lib
             {
                 Profile(Data.Profile).Name = Free(newName, Names());
                 Data.Profile = edit.Name = newName;
-                Save();
-                return Names();
+                return Saved(Names());
             });
         }
 
@@ -387,8 +373,7 @@ namespace Zalmenia.Com.Lib
                 {
                     edit.Icon = img;
                 }
-                Save();
-                return Names();
+                return Saved(Names());
             });
         }
 
@@ -404,8 +389,7 @@ namespace Zalmenia.Com.Lib
                 var profile = ReadProfile(File.ReadAllText(profilePath));
                 Free(profile.Name, Names());
                 Data.Profiles.Add(profile);
-                Save();
-                return Names();
+                return Saved(Names());
             });
         }
 
@@ -419,8 +403,7 @@ namespace Zalmenia.Com.Lib
         }
 
         /// <summary>
-        /// Stores edit as the current profile and sends it; with sync on for this device's type, the
-        /// fans' lighting also goes to every other connected box of a synced type.
+        /// With sync on for this box's type, the fans' lighting also goes to the other synced boxes.
         /// </summary>
         public static JsonResult Apply()
         {
@@ -440,8 +423,7 @@ namespace Zalmenia.Com.Lib
                         other.Send(profile);
                     }
                 }
-                Save();
-                return edit;
+                return Saved(edit);
             });
         }
 
@@ -552,8 +534,7 @@ namespace Zalmenia.Com.Lib
             return Run(() =>
             {
                 setting.Sync = enable == "1";
-                Save();
-                return setting.Sync;
+                return Saved(setting.Sync);
             });
         }
 
@@ -570,8 +551,7 @@ namespace Zalmenia.Com.Lib
                 {
                     setting.SyncTypes.Add(deviceType);
                 }
-                Save();
-                return setting.SyncTypes;
+                return Saved(setting.SyncTypes);
             });
         }
 
@@ -585,8 +565,7 @@ namespace Zalmenia.Com.Lib
             return Run(() =>
             {
                 setting.Colors = Need(colors, "Colours");
-                Save();
-                return colors;
+                return Saved(colors);
             });
         }
 
@@ -600,22 +579,15 @@ namespace Zalmenia.Com.Lib
             return Run(() =>
             {
                 setting.ColorBars = Need(colorBars, "Colour bars");
-                Save();
-                return colorBars;
+                return Saved(colorBars);
             });
         }
 
-        /// <summary>
-        /// The keys that SetKeyboard and SetKeyBoardGame take.
-        /// </summary>
         public static JsonResult GetKeyList()
         {
             return Run(() => Extension_Enum.GetItems<ConsoleKey>());
         }
 
-        /// <summary>
-        /// The mouse functions that SetButton takes.
-        /// </summary>
         public static JsonResult GetSupportKey()
         {
             return Run(() => Extension_Enum.GetItems<KeyType>());
@@ -626,9 +598,6 @@ namespace Zalmenia.Com.Lib
             return Run(() => Edit.Buttons);
         }
 
-        /// <summary>
-        /// sniperValue is read for Sniper only, and must then be a positive number.
-        /// </summary>
         public static JsonResult SetButton(string buttonId, string keyType, string buttonType, string sniperValue)
         {
             return Assign(buttonId, () =>
@@ -677,9 +646,6 @@ namespace Zalmenia.Com.Lib
             return Change(profile => profile.BlockedKeys[blockedKeysType.Parse<ConsoleKey>().ToString()] = status == "1");
         }
 
-        /// <summary>
-        /// Sets the number of DPI stages; the current stage stays inside them.
-        /// </summary>
         public static JsonResult DpiLeveChange(string level)
         {
             return Change(profile =>
@@ -724,14 +690,10 @@ namespace Zalmenia.Com.Lib
             return Run(() =>
             {
                 Data.Boards[Need(boardId, "Board id")] = Profile(profileName).Name;
-                Save();
-                return Data.Boards;
+                return Saved(Data.Boards);
             });
         }
 
-        /// <summary>
-        /// Makes a bound board current; with changeProfile its profile becomes current too.
-        /// </summary>
         public static JsonResult BoardChange(string boardId, bool changeProfile)
         {
             return Run(() =>
@@ -742,8 +704,7 @@ namespace Zalmenia.Com.Lib
                 {
                     Select(profileName);
                 }
-                Save();
-                return edit;
+                return Saved(edit);
             });
         }
 
@@ -760,8 +721,7 @@ namespace Zalmenia.Com.Lib
             return Run(() =>
             {
                 Data.Games[Free(game, Data.Games.Keys)] = new Game();
-                Save();
-                return GameData(Data);
+                return Saved(GameData(Data));
             });
         }
 
@@ -770,8 +730,7 @@ namespace Zalmenia.Com.Lib
             return Run(() =>
             {
                 Get(Data.Games, game, "game").Image = imgPath;
-                Save();
-                return GameData(Data);
+                return Saved(GameData(Data));
             });
         }
 
@@ -785,8 +744,7 @@ namespace Zalmenia.Com.Lib
                 {
                     Data.Game = null;
                 }
-                Save();
-                return GameData(Data);
+                return Saved(GameData(Data));
             });
         }
 
@@ -796,8 +754,7 @@ namespace Zalmenia.Com.Lib
             {
                 Get(Data.Games, game, "game");
                 Data.Game = game;
-                Save();
-                return GameData(Data);
+                return Saved(GameData(Data));
             });
         }
 
@@ -814,8 +771,7 @@ namespace Zalmenia.Com.Lib
                 {
                     profiles.Add(profile);
                 }
-                Save();
-                return GameData(Data);
+                return Saved(GameData(Data));
             });
         }
 
@@ -832,8 +788,7 @@ namespace Zalmenia.Com.Lib
                     Select(game.Profiles.FirstOrDefault() ?? throw new InvalidOperationException($"Game '{Data.Game}' has no profile"));
                 }
                 Data.GameStart = state == "1";
-                Save();
-                return GameData(Data);
+                return Saved(GameData(Data));
             });
         }
 
@@ -897,17 +852,10 @@ namespace Zalmenia.Com.Lib
             return Run(() => MacroSuffix, false);
         }
 
-        /// <summary>
-        /// name: the path of a .macro file, copied in under its file name.
-        /// </summary>
         public static JsonResult MacroImport(string name)
         {
             return Run(() =>
             {
-                if (Path.GetExtension(name) != MacroSuffix)
-                {
-                    throw new ArgumentException($"'{name}' is not a {MacroSuffix} file");
-                }
                 File.Copy(name, MacroFile(Path.GetFileNameWithoutExtension(name), false));
                 return MacroNames();
             });
@@ -927,9 +875,6 @@ namespace Zalmenia.Com.Lib
             return Run(DiscoverNames);
         }
 
-        /// <summary>
-        /// Writes the downloaded profile JSON into Discover/ under filename.
-        /// </summary>
         public static JsonResult GetDiscoverData(string disCoverData, string filename)
         {
             return Run(() =>
@@ -946,8 +891,7 @@ namespace Zalmenia.Com.Lib
         }
 
         /// <summary>
-        /// Firmware/&lt;version&gt;.bin files newer than the current device's version; all of them when
-        /// unusual is "1".
+        /// Firmware/&lt;version&gt;.bin files newer than the device's version; all when unusual is "1".
         /// </summary>
         public static JsonResult GetLocalFWUpgradeList(string unusual)
         {
