@@ -585,12 +585,12 @@ namespace Zalmenia.Com.Lib
 
         public static JsonResult GetKeyList()
         {
-            return Run(() => Extension_Enum.GetItems<ConsoleKey>());
+            return Run(() => Extension_Enum.GetItems<ConsoleKey>(), false);
         }
 
         public static JsonResult GetSupportKey()
         {
-            return Run(() => Extension_Enum.GetItems<KeyType>());
+            return Run(() => Extension_Enum.GetItems<KeyType>(), false);
         }
 
         public static JsonResult GetButtonList()
