@@ -21,7 +21,7 @@ namespace Zalmenia.CoreBoxV4.USBDev.Lib
         public static T_CoreBoxV4_Profile Default()
         {
             var lstFans = new List<CoreBoxV4Fan>();
-            var profield = new T_CoreBoxV4_Profile();
+            var profile = new T_CoreBoxV4_Profile();
             for (int i = 1; i <= T_CoreBoxV4_Profile.COUNT_FAN; i++)
             {
                 var fan = new CoreBoxV4Fan();
@@ -80,8 +80,8 @@ namespace Zalmenia.CoreBoxV4.USBDev.Lib
                 }
                 lstFans.Add(fan);
             }
-            profield.Fans = lstFans.ToArray();
-            return profield;
+            profile.Fans = lstFans.ToArray();
+            return profile;
         }
 
         /// <summary>
